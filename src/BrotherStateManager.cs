@@ -52,8 +52,8 @@ public class BrotherStateManager : MonoBehaviour
         spikeMask = LayerMask.GetMask("Spike");
         // Starts frozen, so the runner stays still until ResetRun calls Clear.
         freeze = true;
-        // These originals let Clear undo the Slow, Low and Jump hacks, which halve or flip the
-        // live values.
+        // These originals let Clear undo the Slow, Low and Direction hacks, which halve or flip
+        // the live values.
         origMoveSpeed = moveSpeed;
         origJumpForce = jumpForce;
     }
@@ -245,10 +245,9 @@ public class BrotherStateManager : MonoBehaviour
         else if(hack == Hacks.Low){
             jumpForce = origJumpForce*0.5f;
         }
-        else if (hack == Hacks.Jump)
+        else if (hack == Hacks.Direction)
         {
-            // Flips the walking direction. ManageHack also makes the runner jump on every step
-            // while this hack lasts.
+            // Flips the walking direction. The Jump hack's hop on every step is ManageHack's.
             moveSpeed *= -1f;
         }
         else if(hack == Hacks.Teleport){

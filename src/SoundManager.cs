@@ -103,7 +103,8 @@ public class SoundManager : MonoBehaviour
     }
     public void Death()
     {
-        
+        systemSounds.clip = deathSound;
+        systemSounds.Play();
     }
     public void FinishLine()
     {
