@@ -76,11 +76,11 @@ public static class Scenes
         string Text(string name) => GameObject.Find(name).GetComponent<TMP_Text>().text;
         string X(string name) => GameObject.Find(name).transform.position.x.ToString("0.00");
         string Bar(string name, Image[] levels) => GameObject.Find(name) ? $"{levels.Count(i => !i.color.Equals(Color.white))}/{levels.Length}" : "hidden";
-        var wall = GameObject.Find("Wall");
+        var wall = GameObject.Find("Barrier");
         var countdown = GameObject.Find("Countdown").GetComponent<TMP_Text>();
         return status + $" run {Text("CurTime")} dinner {Text("DinnerTime")} goal {Text("GoalTime")}"
             + $" | bro {(Vector2)GameObject.Find("bro").transform.position} platform {X("Platform")} crate {X("Crate")} background {X("Background")}"
-            + " wall " + (!wall.GetComponent<SpriteRenderer>().enabled ? "off" : X("Wall") + (wall.GetComponent<Collider2D>().enabled ? " solid" : " following"))
+            + " wall " + (!wall.GetComponent<SpriteRenderer>().enabled ? "off" : X("Barrier") + (wall.GetComponent<Collider2D>().enabled ? " solid" : " following"))
             + $" | anger {Bar("AngerBar", anger)} skill {Bar("SkillBar", skill)}"
             + (GameObject.Find("Overlay").GetComponent<Image>().enabled ? " | overlay" : "") + (countdown.enabled ? " countdown " + countdown.text : "")
             + (GameObject.Find("ExitPrompt") ? " | exit prompt" : "") + " |"
@@ -199,11 +199,11 @@ public static class Scenes
         crate.AddComponent<Rigidbody2D>();
         crate.AddComponent<TESTMOV>();
 
-        var ui = Add<UIManager>(game, new { curTime = Make("CurTime").AddComponent<TMP_Text>(), dinnerTime = Make("DinnerTime").AddComponent<TMP_Text>(), HSTime = Make("GoalTime").AddComponent<TMP_Text>(), angryLevel = Bar("AngerBar", 19, out anger), skillLevel = Bar("SkillBar", 13, out skill), angrySpeed = 3f, angryPlus = 3, skillPlus = new[] { 5, 5, 5, 5, 5 } });
+        var ui = Add<UIManager>(game, new { curTime = Make("CurTime").AddComponent<TMP_Text>(), dinnerTime = Make("DinnerTime").AddComponent<TMP_Text>(), HSTime = Make("GoalTime").AddComponent<TMP_Text>(), angryLevel = Bar("AngerBar", 19, out anger), skillLevel = Bar("SkillBar", 13, out skill), angrySpeed = 3f, angryPlus = 3, skillPlus = new[] { 7, 7, 7, 7, 7 } });
         var runs = Add<BroRunsManager>(bro, new { uimanager = ui, bgmusic = Set(Make("Music", 0, 0, game).AddComponent<AudioSource>(), new { clip = new AudioClip { name = "music" } }), soundManager = sound, goalTime = 22f, maxRunTime = 35f, dinnerTime = 180f });
         Add<FinishFlag>(Box(Make("Finish", 58, 3), 1, 6, true), new { runsManager = runs });
         var buttons = Add<HackButtonsManager>(game, new { uimanager = ui, soundManager = sound, scoreCD = Make("Countdown").AddComponent<TMP_Text>(), overHacks = Set(Make("Overlay").AddComponent<Image>(), new { enabled = false }) });
-        var wall = Box(Make("Wall", 0, 2), 0.5f, 4);
+        var wall = Box(Make("Barrier", 0, 2), 0.5f, 4);
         wall.AddComponent<SpriteRenderer>().enabled = wall.GetComponent<Collider2D>().enabled = false;
         var walls = Add<WallManager>(wall, new { buttonsManager = buttons, wallHackTime = 3f });
         var hacks = Add<HackManager>(game, new { bro = state, wall = walls, buttonsManager = buttons });

@@ -65,8 +65,8 @@ public class Jobs
         Do("wait 3");
         Assert.Contains("sound: music", Heard());
         Assert.Equal(("0:02", "2:57"), (Text("CurTime"), Text("DinnerTime")));
-        ui.SetCurTime(65);
-        Assert.Equal("1:05", Text("CurTime"));
+        ui.SetCurTime(70);
+        Assert.Equal("1:10", Text("CurTime"));
     }
 
     [Fact]
@@ -127,9 +127,10 @@ public class Jobs
     [Fact]
     public void FallIntoPitRespawns()
     {
-        Do("wait 18.5", "click Jump", "wait 3");
+        Do("wait 18.5", "click Jump", "wait 2.8");
         Assert.Contains("sound: deathSound", Heard());
         Assert.InRange(At.x, 35, 35.2);
+        Assert.Equal(0.75, At.y, 0.05);
     }
 
     [Fact]
@@ -253,7 +254,7 @@ public class Jobs
         Assert.DoesNotContain("sound: hackSound", Heard());
         hacks.WallHackTime();
         Do("mouse 1400 540", "wait 0.1");
-        var wall = GameObject.Find("Wall");
+        var wall = GameObject.Find("Barrier");
         Assert.Equal(At.x + 440 / 108f, wall.transform.position.x, 2);
         Assert.False(wall.GetComponent<Collider2D>().enabled);
         Do("click Field", "wait 1");
@@ -285,7 +286,7 @@ public class Jobs
     public void PowersAngerHimAndEarnSkill()
     {
         Do("wait 5.5", "click Jump", "wait 0.1");
-        Assert.Equal((3, 5), (Lit(Scenes.anger), Lit(Scenes.skill)));
+        Assert.Equal((3, 7), (Lit(Scenes.anger), Lit(Scenes.skill)));
         Do("wait 3");
         Assert.Equal(2, Lit(Scenes.anger));
         Do("wait 3");
@@ -297,22 +298,21 @@ public class Jobs
     {
         Do("wait 0.1");
         ui.AddHackLevel();
-        ui.AddHackLevel();
         Assert.Null(GameObject.Find("Slow"));
         ui.AddHackLevel();
-        ui.AddHackLevel();
         Assert.NotNull(GameObject.Find("Slow"));
-        Assert.Equal(5, Lit(Scenes.skill));
-        Assert.Equal(12, Lit(Scenes.anger));
         ui.AddHackLevel();
-        ui.AddHackLevel();
+        Assert.Equal(7, Lit(Scenes.skill));
+        for (int i = 0; i < 3; i++)
+            ui.AddHackLevel();
+        Assert.Equal(18, Lit(Scenes.anger));
         Assert.DoesNotContain("sound: anger", Heard());
         ui.AddHackLevel();
         Assert.Contains("sound: anger", Heard());
         Assert.Equal(19, Lit(Scenes.anger));
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < 4; i++)
             ui.AddHackLevel();
-        Assert.Equal(10, Lit(Scenes.skill));
+        Assert.Equal(7, Lit(Scenes.skill));
         Assert.All(Scenes.powers, p => Assert.True(p.gameObject.activeSelf));
         Do("wait 0.1");
         Assert.Equal("Defeat", SceneManager.current);
