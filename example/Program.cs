@@ -194,7 +194,7 @@ public static class Scenes
         spike.tag = "spike";
         spike.layer = LayerMask.NameToLayer("Spike");
         Add<Spike>(spike, new { respPoint = Make("SpikeResp", 3, 0.75f).transform });
-        Add<RespawnCollider>(Box(Make("Pit", 44.5f, -7), 11, 2, true), new { respPoint = Make("PitResp", 35, 0.75f).transform });
+        Add<RespawnCollider>(Box(Make("Pit", 44.5f, -7), 30, 2, true), new { respPoint = Make("PitResp", 35, 0.75f).transform });
         var crate = Box(Make("Crate", -14, 0.5f), 1, 1);
         crate.AddComponent<Rigidbody2D>();
         crate.AddComponent<TESTMOV>();

@@ -60,7 +60,7 @@ public class BrotherStateManager : MonoBehaviour
     private void FixedUpdate()
     {
         isGrounded = Physics2D.OverlapCircle(groundCheckPoint.position, groundCheckRadius, whatIsGround);
-        broAim.SetBool("InAir",isGrounded);
+        broAim.SetBool("InAir",!isGrounded);
         // This is a landing edge: grounded now, airborne on the last step, and after its own jump.
         // It pauses the runner for delayAfterjump.
         if(isGrounded && !lastCheckGround && justJumped){
@@ -119,7 +119,7 @@ public class BrotherStateManager : MonoBehaviour
         }
         else if (direction<0)
         {
-            visual.flipX = false;
+            visual.flipX = true;
         }
         // Casts from one unit below the pivot, spikeDistance ahead in the walk direction, against
         // the Spike layer only.
@@ -172,15 +172,15 @@ public class BrotherStateManager : MonoBehaviour
 
     void CompleteAction()
     {
-        // This also cancels any pending timed wait. While frozen, the target index does not
-        // advance.
+        // This also cancels any pending timed wait, which is scheduled again once he is free.
+        // While frozen, the target index does not advance.
         CancelInvoke();
+        isWaiting = false;
         if(freeze)
         return;
         Debug.Log("completed");
         StopMove();
         targets[curTarget].Complete();
-        isWaiting = false;
         
         curTarget++;
     }
@@ -258,8 +258,10 @@ public class BrotherStateManager : MonoBehaviour
     
     public void Clear()
     {
-        // Cancels every pending Invoke on this component, including timed waits.
+        // Cancels every pending Invoke on this component, including timed waits, which start
+        // again.
         CancelInvoke();
+        isWaiting = false;
         freeze = false;
         moveSpeed = origMoveSpeed;
         jumpForce = origJumpForce;

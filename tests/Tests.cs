@@ -86,6 +86,19 @@ public class Jobs
         Assert.True(At.x > x + 1);
     }
 
+    /// <summary>
+    /// Clicked at 10.5 s, the last hop lands him frozen as the timed wait ends; at 12 s, the
+    /// power's Clear cancels the wait. Either way the wait starts again and he goes on.
+    /// </summary>
+    [Theory]
+    [InlineData("wait 10.5")]
+    [InlineData("wait 12")]
+    public void TimedWaitCutByAPowerStartsAgain(string click)
+    {
+        Do(click, "click Jump", "wait 8");
+        Assert.True(At.x > 35);
+    }
+
     [Fact]
     public void ConditionWaitHoldsUntilStopWait()
     {
