@@ -93,9 +93,9 @@ public class Jobs
     [Theory]
     [InlineData("wait 10.5")]
     [InlineData("wait 12")]
-    public void TimedWaitCutByAPowerStartsAgain(string click)
+    public void TimedWaitCutByAPowerStartsAgain(string waitBeforeClick)
     {
-        Do(click, "click Jump", "wait 8");
+        Do(waitBeforeClick, "click Jump", "wait 8");
         Assert.True(At.x > 35);
     }
 
