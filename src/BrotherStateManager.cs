@@ -72,7 +72,7 @@ public class BrotherStateManager : MonoBehaviour
         // Hacks run before the freeze check, so a Jump hack keeps hopping even while frozen.
         if(hack != Hacks.Clear)
             ManageHack();
-        if (freeze) return;;
+        if (freeze) return;
         // After a death, target actions stay blocked until respDelay seconds have passed.
         if (respWaiting > 0)
         {
