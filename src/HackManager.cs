@@ -58,8 +58,8 @@ public class HackManager : MonoBehaviour
     }
 
     public void TeleportHack(){
-        // The freeze shrinks by 0.1 s per use, floored at 0.1, while the button lockout uses a
-        // fixed 0.5 s.
+        // The freeze shrinks by 0.1 s per use, floored at 0.1, while the button lockout starts
+        // from a fixed 0.5 s, to which reactivateDelay is added.
         tpHackTime = math.max(0.1f,tpHackTime - 0.1f);
         buttonsManager.ActivateHack(Hacks.Teleport,0.5f);
         // Pushes the runner left by a random float distance between minTp and maxTp before
